@@ -1,0 +1,49 @@
+using log4net;
+using Microsoft.Office.Interop.Outlook;
+
+namespace ObtaLia.Inspectors
+{
+    internal class JournalInspector : OutlookInspector
+    {
+        private const string ClassName = "JournalInspector";
+        private static log4net.ILog log;
+        public JournalItem Item
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// Sets Id and _inspector itself and calls Initialize from the constructor, so Item is set
+        /// as soon as the object is built.
+        /// </summary>
+        public JournalInspector(Inspector inspector)
+            : base(inspector)
+        {
+            log = LogHelper.GetLogger();
+            log.Info("JournalInspector()");
+            Id = System.Guid.NewGuid();
+            _inspector = inspector;
+            Initialize();
+        }
+
+        /// <summary>
+        /// After the forced collection, Item is read back from the inspector, so it is not left
+        /// null after Close.
+        /// </summary>
+        protected override void Close()
+        {
+            log.Info("JournalInspector.Close()");
+            Item = null;
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+            Item = _inspector.CurrentItem;
+        }
+
+        protected override void Initialize()
+        {
+            log.Info("\tJournalInspector.Initialize()");
+            Item = _inspector.CurrentItem;
+        }
+    }
+}

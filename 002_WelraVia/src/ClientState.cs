@@ -1,0 +1,12 @@
+namespace WelraVia
+{
+    /// <summary>
+    /// Connection state of a pipe client.
+    /// </summary>
+    public enum ClientState
+    {
+        Connecting,
+        Connected,
+        NotConnected
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.IO.Pipes;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace WelraVia
+{
+    internal class StringStream : IDisposable
+    {
+        private readonly PipeStream _pipeIoStream;
+        private readonly UnicodeEncoding _streamEncoding;
+        private readonly IEncrypter _encrypter;
+
+        private readonly CancellationToken _cancellationToken;
+
+        public StringStream(PipeStream pipeIoStream, IEncrypter encrypter, CancellationToken cancellationToken)
+        {
+            _pipeIoStream = pipeIoStream;
+            _encrypter = encrypter;
+            _cancellationToken = cancellationToken;
+            _streamEncoding = new UnicodeEncoding();
+        }
+
+        public async Task<string> ReadStringAsync()
+        {
+            if (!_pipeIoStream.IsConnected)
+            {
+                throw new Exception("Not connected");
+            }
+
+            //Trying to read few data thus creating stringBuilder
+            var msgBuilder = new StringBuilder();
+            //Predefined size array
+            byte[] msgBuffer = new byte[255];
+
+            //do-While since we want to start reading immediately
+            do
+            {
+                //ReadAsync
+                await _pipeIoStream.ReadAsync(msgBuffer, 0, msgBuffer.Length, _cancellationToken);
+                //buffer array decoded with utf-8 encoder
+                var part = Encoding.UTF8.GetString(msgBuffer);
+                //appending string from array
+                msgBuilder.Append(part);
+                //resetting array
+                msgBuffer = new byte[msgBuffer.Length];
+            } while (!_pipeIoStream.IsMessageComplete); //message complete flag
+
+            //Converting stringBuilder to string
+            var cypherText = msgBuilder.ToString();
+            int terminatorIndex = cypherText.IndexOf('\0');
+            if (terminatorIndex >= 0)
+            {
+                cypherText = cypherText.Substring(0, terminatorIndex);
+            }
+            return _encrypter.DecryptString(cypherText);
+        }
+
+        public async Task WriteStringAsync(string message)
+        {
+            if (!_pipeIoStream.IsConnected)
+            {
+                throw new Exception("Not connected");
+            }
+
+            //Converting string to byte array
+            var cypherText = _encrypter.EncryptString(message);
+            var messageBytes = Encoding.UTF8.GetBytes(cypherText);
+            //WriteAsync
+            await _pipeIoStream.WriteAsync(messageBytes, 0, cypherText.Length, _cancellationToken);
+            //FlushAsync
+            await _pipeIoStream.FlushAsync(_cancellationToken);
+            //Wait for collection of pipe packets
+            _pipeIoStream.WaitForPipeDrain();
+        }
+
+        public void Dispose()
+        {
+            _pipeIoStream?.Dispose();
+        }
+    }
+}
