@@ -7,6 +7,8 @@ namespace WelraVia
     {
         Connecting,
         Connected,
-        NotConnected
+        NotConnected,
+        ServerNotRunning,
+        Disconnected
     }
 }

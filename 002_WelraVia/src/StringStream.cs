@@ -8,6 +8,12 @@ namespace WelraVia
 {
     internal class StringStream : IDisposable
     {
+        /// <summary>
+        /// Message mode exists only on Windows; elsewhere pipes run in byte mode and each message
+        /// ends at a '\0'.
+        /// </summary>
+        internal static readonly bool IsMessageModeSupported = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
         private readonly PipeStream _pipeIoStream;
         private readonly UnicodeEncoding _streamEncoding;
         private readonly IEncrypter _encrypter;
@@ -33,19 +39,23 @@ namespace WelraVia
             var msgBuilder = new StringBuilder();
             //Predefined size array
             byte[] msgBuffer = new byte[255];
+            int bytesRead;
+            string part;
 
             //do-While since we want to start reading immediately
             do
             {
                 //ReadAsync
-                await _pipeIoStream.ReadAsync(msgBuffer, 0, msgBuffer.Length, _cancellationToken);
+                bytesRead = await _pipeIoStream.ReadAsync(msgBuffer, 0, msgBuffer.Length, _cancellationToken);
                 //buffer array decoded with utf-8 encoder
-                var part = Encoding.UTF8.GetString(msgBuffer);
+                part = Encoding.UTF8.GetString(msgBuffer, 0, bytesRead);
                 //appending string from array
                 msgBuilder.Append(part);
                 //resetting array
                 msgBuffer = new byte[msgBuffer.Length];
-            } while (!_pipeIoStream.IsMessageComplete); //message complete flag
+            } while (bytesRead > 0 && (IsMessageModeSupported
+                         ? !_pipeIoStream.IsMessageComplete //message complete flag
+                         : part.IndexOf('\0') < 0)); //terminator not yet read
 
             //Converting stringBuilder to string
             var cypherText = msgBuilder.ToString();
@@ -66,13 +76,13 @@ namespace WelraVia
 
             //Converting string to byte array
             var cypherText = _encrypter.EncryptString(message);
-            var messageBytes = Encoding.UTF8.GetBytes(cypherText);
+            var messageBytes = Encoding.UTF8.GetBytes(cypherText + '\0');
             //WriteAsync
-            await _pipeIoStream.WriteAsync(messageBytes, 0, cypherText.Length, _cancellationToken);
+            await _pipeIoStream.WriteAsync(messageBytes, 0, messageBytes.Length, _cancellationToken);
             //FlushAsync
             await _pipeIoStream.FlushAsync(_cancellationToken);
             //Wait for collection of pipe packets
-            _pipeIoStream.WaitForPipeDrain();
+            if (IsMessageModeSupported) _pipeIoStream.WaitForPipeDrain();
         }
 
         public void Dispose()

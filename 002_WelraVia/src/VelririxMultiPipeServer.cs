@@ -141,11 +141,12 @@ namespace WelraVia
             NamedPipeServerStream serverStream;
             try
             {
-                // Message mode keeps each write as one message, so a reader gets whole requests.
+                // Message mode keeps each write as one message, so a reader gets whole requests;
+                // where the OS lacks it, StringStream ends each message with a terminator.
                 serverStream = new NamedPipeServerStream(PipeCredential.PipeName,
                                                          PipeDirection.InOut,
                                                          MaxClientsAllowed,
-                                                         PipeTransmissionMode.Message,
+                                                         StringStream.IsMessageModeSupported ? PipeTransmissionMode.Message : PipeTransmissionMode.Byte,
                                                          PipeOptions.Asynchronous);
             }
             catch (Exception ex)

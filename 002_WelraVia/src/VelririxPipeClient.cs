@@ -34,7 +34,7 @@ namespace WelraVia
 
         public async Task<ConnectionStatus> Connect()
         {
-            if (ClientState.NotConnected == State)
+            if (ClientState.Disconnected == State)
             {
                 return new ConnectionStatus(State, ErrorCode.NotConnected);
             }
@@ -61,7 +61,7 @@ namespace WelraVia
 
                 OnStatusChanged?.Invoke(ClientState.Connecting.ToString());
                 await _pipeClient.ConnectAsync(_cancellationTokenSource.Token);
-                _pipeClient.ReadMode = PipeTransmissionMode.Message;
+                if (StringStream.IsMessageModeSupported) _pipeClient.ReadMode = PipeTransmissionMode.Message;
                 await _stream.WriteStringAsync(_clientId);
 
                 string connectionStatus = await _stream.ReadStringAsync();
@@ -84,7 +84,7 @@ namespace WelraVia
 
                 State = healthCheckStatus ? ClientState.Connected : ClientState.ServerNotRunning;
                 OnStatusChanged?.Invoke(State.ToString());
-                result = new ConnectionStatus(State, healthCheckStatus ? ErrorCode.None : ErrorCode.ServerNotRunning);
+                result = new ConnectionStatus(State, healthCheckStatus ? ErrorCode.None : ErrorCode.VelririxServiceNotRunning);
             }
             catch (Exception ex)
             {

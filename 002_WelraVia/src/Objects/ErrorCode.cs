@@ -19,6 +19,7 @@ namespace WelraVia.Objects
         NoUser,
         None,
         InCompatibleVelririxApp,
-        CustomizationNotReceived
+        CustomizationNotReceived,
+        PipeClientDied
     }
 }
