@@ -15,6 +15,8 @@ namespace ObtaLia
         }
 
         #region Globals
+        private static OutlookAddIn _OutlookAddIn;
+
         internal static OutlookAddIn OutlookAddIn
         {
             get { return _OutlookAddIn; }

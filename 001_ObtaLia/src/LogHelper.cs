@@ -20,6 +20,15 @@ namespace ObtaLia
             return new Log();
         }
     }
+    public interface ILog
+    {
+        void Debug(object message);
+
+        void Error(object message, Exception exception = null);
+
+        void Info(object message);
+    }
+
     public class Log : ILog
     {
         public Log()

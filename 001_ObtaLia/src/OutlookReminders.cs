@@ -94,9 +94,9 @@ namespace ObtaLia
 
             if (reminder != null)
             {
-                // These dates come from the reminder's Item, not the reminder itself.
+                // These dates come from the reminder itself, as in ChangeItem.
                 // ToShortTimeString drops the date part.
-                log.Info($"{reminder.Caption}, original date was {reminder.Item.OriginalReminderDate.ToShortTimeString()}, snoozing until {reminder.Item.NextReminderDate.ToShortTimeString()}");
+                log.Info($"{reminder.Caption}, original date was {reminder.OriginalReminderDate.ToShortTimeString()}, snoozing until {reminder.NextReminderDate.ToShortTimeString()}");
             }
             else
             {

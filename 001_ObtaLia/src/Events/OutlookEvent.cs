@@ -4,6 +4,8 @@ using System;
 
 namespace ObtaLia.Events
 {
+    public delegate void ItemClosedHandler(Guid id);
+
     /// <summary>
     /// Shared base for the item wrappers; each one logs through the public log field, which must be
     /// set before any handler runs or logging will throw.
@@ -11,7 +13,7 @@ namespace ObtaLia.Events
     public abstract class OutlookEvent
     {
         public event ItemClosedHandler Closed;
-        public ILog log;
+        public log4net.ILog log;
         public Guid Id { get; set; }
 
         protected OutlookEvent()

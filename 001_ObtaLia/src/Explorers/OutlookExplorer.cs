@@ -5,6 +5,8 @@ using Microsoft.Office.Interop.Outlook;
 
 namespace ObtaLia.Explorers
 {
+    internal delegate void ExplorerWrapperClosedEventHandler(Guid id);
+
     /// <summary>
     /// Wraps one Outlook Explorer window and logs its folder, view, selection and window events;
     /// the class itself never cancels anything.
@@ -149,7 +151,7 @@ namespace ObtaLia.Explorers
             Selection selection = this._explorer.Selection;
             // The count and item come from the application's active explorer, not from this
             // wrapper's window, so the result depends on which window has focus.
-            Selection selection2 = Globals.OutlookAddIn.Application.ActiveExplorer().Selection;
+            Selection selection2 = Globals.OutlookAddIn.OutlookApplication.ActiveExplorer().Selection;
             int count = selection2 != null ? selection2.Count : 0;
 
             // Only a single selected item is classified; an empty selection or several items log

@@ -9,15 +9,18 @@ namespace ObtaLia.Inspectors
     internal class MailInspector : OutlookInspector
     {
         private const string ClassName = "MailInspector";
-        /// <summary>
-        /// This class never sets log itself; it uses whichever logger another inspector's
-        /// constructor stored.
-        /// </summary>
         private static log4net.ILog log;
         public MailItem Item
         {
             get;
             private set;
+        }
+
+        public MailInspector(Inspector inspector)
+            : base(inspector)
+        {
+            log = LogHelper.GetLogger();
+            log.Info("MailInspector()");
         }
 
         /// <summary>

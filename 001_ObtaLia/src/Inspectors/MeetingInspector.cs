@@ -9,15 +9,18 @@ namespace ObtaLia.Inspectors
     internal class MeetingInspector : OutlookInspector
     {
         private const string ClassName = "MeetingInspector";
-        /// <summary>
-        /// No constructor here sets log, so its calls depend on a logger assigned elsewhere before
-        /// Initialize runs.
-        /// </summary>
         private static log4net.ILog log;
         public MeetingItem Item
         {
             get;
             private set;
+        }
+
+        public MeetingInspector(Inspector inspector)
+            : base(inspector)
+        {
+            log = LogHelper.GetLogger();
+            log.Info("MeetingInspector()");
         }
 
         protected override void Initialize()

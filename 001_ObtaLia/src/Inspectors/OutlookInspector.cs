@@ -6,6 +6,8 @@ using Microsoft.Office.Interop.Outlook;
 
 namespace ObtaLia.Inspectors
 {
+    internal delegate void InspectorWrapperClosedEventHandler(Guid id);
+
     /// <summary>
     /// Base for per-item-type wrappers around an Outlook inspector window; GetWrapperFor picks the
     /// subclass from the item's message class.

@@ -14,16 +14,19 @@ namespace ObtaLia.Inspectors
     internal class TaskInspector : OutlookInspector
     {
         private const string ClassName = "TaskItemInspectorWrapper";
-        /// <summary>
-        /// Static and never assigned in this class, so log stays null unless set elsewhere before a
-        /// handler runs.
-        /// </summary>
         static log4net.ILog log;
 
         /// <summary>
         /// Item is never set here and stays null.
         /// </summary>
         public TaskItem Item { get; private set; }
+
+        public TaskInspector(Inspector inspector)
+            : base(inspector)
+        {
+            log = LogHelper.GetLogger();
+            log.Info("TaskItemInspectorWrapper()");
+        }
 
         protected override void Activate()
         {

@@ -10,7 +10,7 @@ namespace ObtaLia.Models
 {
     internal class ModelConverter
     {
-        private readonly ILog _logger;
+        private readonly log4net.ILog _logger;
 
         public ModelConverter()
         {
@@ -118,7 +118,7 @@ namespace ObtaLia.Models
         {
             // Any missing link in the chain yields null, so the caller gets no user object rather
             // than an exception.
-            outlk.AddressEntry addressEntry = Globals.OutlookAddIn?.Application?.Session?.CurrentUser?.AddressEntry;
+            outlk.AddressEntry addressEntry = Globals.OutlookAddIn?.OutlookApplication?.Session?.CurrentUser?.AddressEntry;
 
             if (addressEntry == null)
             {
@@ -147,7 +147,7 @@ namespace ObtaLia.Models
 
         private string GetCurrentUserEmail()
         {
-            outlk.Recipient currentUser = Globals.OutlookAddIn.Application.Session.CurrentUser;
+            outlk.Recipient currentUser = Globals.OutlookAddIn.OutlookApplication.Session.CurrentUser;
             // Non-Exchange entries already carry an SMTP address; Exchange entries hold an
             // internal address that must be resolved.
             if (!"EX".Equals(currentUser.AddressEntry.Type))
@@ -257,7 +257,7 @@ namespace ObtaLia.Models
         private static outlk.Account GetAccountForFolder(outlk.Folder folder)
         {
             outlk.Store store = folder.Store;
-            foreach (outlk.Account account in Globals.OutlookAddIn.Application.Session.Accounts)
+            foreach (outlk.Account account in Globals.OutlookAddIn.OutlookApplication.Session.Accounts)
             {
                 // Accounts are matched to the folder by delivery store ID; the first match wins.
                 if (account.DeliveryStore.StoreID == store.StoreID)
@@ -295,13 +295,13 @@ namespace ObtaLia.Models
             switch (format)
             {
                 case outlk.OlBodyFormat.olFormatPlain:
-                    return OutlookBodyFormat.PlainText;
+                    return OutlookBodyFormat.Plain;
                 case outlk.OlBodyFormat.olFormatHTML:
-                    return OutlookBodyFormat.HTML;
+                    return OutlookBodyFormat.Html;
                 case outlk.OlBodyFormat.olFormatRichText:
-                    return OutlookBodyFormat.RTF;
+                    return OutlookBodyFormat.RichText;
                 default:
-                    return OutlookBodyFormat.Unknown;
+                    return OutlookBodyFormat.Unspecified;
             }
         }
 

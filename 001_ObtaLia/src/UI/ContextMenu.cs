@@ -393,11 +393,11 @@ namespace ObtaLia.UI
                 case ResponseStatus.Error:
                     // Login and session errors clear the labels silently; only an incompatible
                     // version shows a message.
-                    if (ErrorCode.NotLoggedIn == response.ErrorCode || ErrorCode.NoSession == response.ErrorCode)
+                    if (ErrorCode.NoUser == response.ErrorCode || ErrorCode.NoSession == response.ErrorCode)
                     {
                         ClearLabels();
                     }
-                    else if (ErrorCode.Incompatible == response.ErrorCode)
+                    else if (ErrorCode.InCompatibleVelririxApp == response.ErrorCode)
                     {
                         ClearLabels();
                         _log.Error($"{UiText.AppName} is not compatible with {UiText.AddInName}");
@@ -408,9 +408,9 @@ namespace ObtaLia.UI
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     break;
-                case ResponseStatus.Ok:
+                case ResponseStatus.Success:
                     break;
-                case ResponseStatus.Unknown:
+                case ResponseStatus.NotValid:
                     break;
                 default:
                     _log.Error($"Unknown response status {response.Status}");

@@ -7,5 +7,6 @@ namespace ObtaLia.Utilities
         /// </summary>
         public static string VelririxAppProcessName = "VelririxService";
         public static string TempFolderName = "VelririxAddin";
+        public static string OutlookAddInClientId = "VelririxOutlookAddIn";
     }
 }

@@ -18,7 +18,7 @@ namespace ObtaLia.Utilities
         /// <summary>
         /// The logger is static, so every new instance replaces the one shared by all instances.
         /// </summary>
-        private static ILog _log;
+        private static log4net.ILog _log;
 
         // Initializes a new instance of the <see cref="IpcHelper"/> class.
         public IpcHelper(OutlookIpcClient outlookIpcClient)
@@ -40,7 +40,7 @@ namespace ObtaLia.Utilities
             // other non-connected states try to connect.
             if (_outlookIpcClient.State == ClientState.Disconnected)
             {
-                return new Response { Status = ResponseStatus.Failed, ErrorCode = ErrorCode.NotConnected, Message = "NotConnected" };
+                return new Response { Status = ResponseStatus.Error, ErrorCode = ErrorCode.NotConnected, Message = "NotConnected" };
             }
 
             if (_outlookIpcClient.State != ClientState.Connected)
@@ -53,7 +53,7 @@ namespace ObtaLia.Utilities
                     _log.Error(status.ErrorCode.ToString());
                     return new Response
                     {
-                        Status = ResponseStatus.Failed, ErrorCode = status.ErrorCode, Message = status.ErrorCode.ToString()
+                        Status = ResponseStatus.Error, ErrorCode = status.ErrorCode, Message = status.ErrorCode.ToString()
                     };
                 }
             }
@@ -75,7 +75,7 @@ namespace ObtaLia.Utilities
                         _log.Error(connectionStatus.ErrorCode.ToString());
                         return new Response 
                         { 
-                            Status = ResponseStatus.Failed, 
+                            Status = ResponseStatus.Error, 
                             ErrorCode = connectionStatus.ErrorCode, 
                             Message = connectionStatus.ErrorCode.ToString() 
                         };
@@ -88,7 +88,7 @@ namespace ObtaLia.Utilities
 
             // Reached only if State is no longer Connected when checked after a successful
             // connect.
-            return new Response { Status = ResponseStatus.Failed, ErrorCode = ErrorCode.NotConnected, Message = "NotConnected" };
+            return new Response { Status = ResponseStatus.Error, ErrorCode = ErrorCode.NotConnected, Message = "NotConnected" };
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace ObtaLia.Utilities
                 };
 
                 Response response =
-                    await _outlookIpcClient.SendException(RequestType.RequestAddDataToLogger, outlookEx);
+                    await _outlookIpcClient.SendException(RequestType.LogException, outlookEx);
                 if (response.Status != ResponseStatus.Success && response.ErrorCode == ErrorCode.NotConnected)
                 {
                     ConnectionStatus status = await _outlookIpcClient.Connect();
@@ -140,7 +140,7 @@ namespace ObtaLia.Utilities
                         return false;
                     }
 
-                    response = await _outlookIpcClient.SendException(RequestType.RequestAddDataToLogger, outlookEx);
+                    response = await _outlookIpcClient.SendException(RequestType.LogException, outlookEx);
                 }
 
                 return response.Status == ResponseStatus.Success;
@@ -160,12 +160,12 @@ namespace ObtaLia.Utilities
         {
             if (obj is OutlookEvent theEvent)
             {
-                Response response = await _outlookIpcClient.SendEvent(requestType: RequestType.RequestAddData, outlookEvent: theEvent, string.Empty);
+                Response response = await _outlookIpcClient.SendEvent(request: RequestType.SendToVelririx, outlookEvent: theEvent, string.Empty);
                 return response;
             }
             if (obj is OutlookEmail email)
             {
-                Response response = await _outlookIpcClient.SendEmail(requestType: RequestType.RequestAddData, outlookEmail: email);
+                Response response = await _outlookIpcClient.SendEmail(request: RequestType.SendToVelririx, outlookEmail: email);
                 return response;
             }
             // Any other data object, including null, throws ArgumentException. This method does

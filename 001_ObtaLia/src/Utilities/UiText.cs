@@ -26,7 +26,7 @@ namespace ObtaLia.Utilities
         /// Matches the exact culture name only: "fr-BE" or "de-AT" fall through to English, and a
         /// null code also takes the default branch.
         /// </summary>
-        public static void SetLocalizedString(String languageCode, ILog log)
+        public static void SetLocalizedString(String languageCode, log4net.ILog log)
         {
             switch (languageCode)
             {

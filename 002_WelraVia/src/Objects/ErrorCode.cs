@@ -20,6 +20,7 @@ namespace WelraVia.Objects
         None,
         InCompatibleVelririxApp,
         CustomizationNotReceived,
-        PipeClientDied
+        PipeClientDied,
+        NoSession
     }
 }
