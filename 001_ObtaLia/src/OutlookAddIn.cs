@@ -6,6 +6,9 @@ using System.Threading.Tasks;
 using log4net.Config;
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Outlook;
+using ObtaLia.Events;
+using ObtaLia.Explorers;
+using ObtaLia.Inspectors;
 using ObtaLia.UI;
 using ObtaLia.Utilities;
 using WelraVia;
@@ -38,6 +41,11 @@ namespace ObtaLia
 
         internal ContextMenu ContextMenu { get; private set; }
 
+        /// <summary>The explorer, inspector and item wrappers of the open windows, by their Id.</summary>
+        internal readonly Dictionary<Guid, object> Wrappers = new Dictionary<Guid, object>();
+
+        private OutlookReminders _reminders;
+
         /// <summary>
         /// Outlook asks for the ribbon before Startup, so the IPC client is made here.
         /// </summary>
@@ -55,6 +63,12 @@ namespace ObtaLia
             XmlConfigurator.Configure(new FileInfo(typeof(OutlookAddIn).Assembly.Location + ".config"));
             _log = LogHelper.GetLogger();
             UiText.SetLocalizedString(CultureInfo.CurrentUICulture.Name, _log);
+
+            Office.Explorer activeExplorer = OutlookApplication.ActiveExplorer();
+            if (activeExplorer != null) WrapExplorer(activeExplorer);
+            OutlookApplication.Explorers.NewExplorer += WrapExplorer;
+            OutlookApplication.Inspectors.NewInspector += WrapInspector;
+            _reminders = new OutlookReminders(OutlookApplication.Reminders);
 
             ContextMenu.EventVelririxOptionsLabel = Properties.Settings.Default.EventVelririxOptionsLabelCache;
             ContextMenu.EmailVelririxOptionsLabel = Properties.Settings.Default.EmailVelririxOptionsLabelCache;
@@ -88,6 +102,47 @@ namespace ObtaLia
                      response.ErrorCode == ErrorCode.InCompatibleVelririxApp)
             {
                 ContextMenu.ClearLabels();
+            }
+        }
+
+        private void WrapExplorer(Office.Explorer explorer)
+        {
+            var wrapper = new OutlookExplorer(explorer);
+            Wrappers[wrapper.Id] = wrapper;
+            wrapper.Closed += id => Wrappers.Remove(id);
+        }
+
+        private void WrapInspector(Office.Inspector inspector)
+        {
+            OutlookInspector wrapper = OutlookInspector.GetWrapperFor(inspector);
+            if (wrapper != null)
+            {
+                Wrappers[wrapper.Id] = wrapper;
+                wrapper.Closed += id => Wrappers.Remove(id);
+            }
+
+            Events.OutlookEvent itemWrapper = CreateItemWrapper(inspector.CurrentItem);
+            if (itemWrapper != null)
+            {
+                Wrappers[itemWrapper.Id] = itemWrapper;
+                ((Office.InspectorEvents_10_Event)inspector).Close += () => Wrappers.Remove(itemWrapper.Id);
+            }
+        }
+
+        private static Events.OutlookEvent CreateItemWrapper(object item)
+        {
+            switch (item)
+            {
+                case Office.MailItem mail:
+                    return new MailEvent(mail);
+                case Office.ContactItem contact:
+                    return new ContactEvent(contact);
+                case Office.MeetingItem meeting:
+                    return new MeetingEvent(meeting);
+                case Office.TaskItem task:
+                    return new TaskEvent(task);
+                default:
+                    return null;
             }
         }
 

@@ -13,6 +13,19 @@ namespace ObtaLia
         //https://docs.microsoft.com/en-us/dotnet/api/microsoft.office.interop.outlook._outlookreminders?view=outlook-pia
         private static log4net.ILog log;
 
+        public OutlookReminders(Outlook.Reminders reminders)
+        {
+            log = LogHelper.GetLogger();
+            _reminders = reminders;
+            var events = (Outlook.ReminderCollectionEvents_Event)reminders;
+            events.BeforeReminderShow += BeforeShow;
+            events.ReminderAdd += AddItem;
+            events.ReminderChange += ChangeItem;
+            events.ReminderFire += FireItem;
+            events.ReminderRemove += RemoveItem;
+            events.Snooze += SnoozeItem;
+        }
+
         public void AddItem(object item)
         {
             // Items that are not Reminder objects are logged as errors rather than thrown.

@@ -361,7 +361,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         private readonly Application _application;
         private MAPIFolder _currentFolder;
-        private object _currentView;
+        private object _currentView = new View { Name = "Compact" };
         private ExplorerEvents_10_ActivateEventHandler _activate;
         private ExplorerEvents_10_CloseEventHandler _close;
 

@@ -16,9 +16,17 @@ namespace ObtaLia.Events
         private const string ClassName = "ContactEvent";
         
         /// <summary>
-        /// Item has a private setter and is never assigned here.
+        /// Item has a private setter and is assigned only by the constructor.
         /// </summary>
         public ContactItem Item { get; private set; }
+
+        public ContactEvent(ContactItem item)
+        {
+            Item = item;
+            Id = System.Guid.NewGuid();
+            log = LogHelper.GetLogger();
+            EventSubscriber.Subscribe(item, typeof(ItemEvents_10_Event), this, "Item");
+        }
 
         /// <summary>
         /// log comes from OutlookEvent.

@@ -16,6 +16,14 @@ namespace ObtaLia.Events
 
         public MailItem Item { get; private set; }
 
+        public MailEvent(MailItem item)
+        {
+            Item = item;
+            Id = Guid.NewGuid();
+            log = LogHelper.GetLogger();
+            EventSubscriber.Subscribe(item, typeof(ItemEvents_10_Event), this, "Item");
+        }
+
         private void ItemAfterWrite()
             => log.Info($"MailEvent.{MethodBase.GetCurrentMethod().Name}");
 
@@ -107,8 +115,7 @@ namespace ObtaLia.Events
 
             // A new MailHeader is built for each save from the add-in's Outlook application.
             MailHeader mailHeader = new MailHeader(Globals.OutlookAddIn.OutlookApplication);
-            // Item must already be set to the mail item being saved, because this class never
-            // assigns it.
+            // Item is the mail item being saved, set by the constructor.
             mailHeader.InjectMailHeaderField(Item, "X-VELRIRIX-AI-ID", Guid.NewGuid().ToString());
 
             log.Info(szMethod + " End");

@@ -17,6 +17,14 @@ namespace ObtaLia.Events
         /// </summary>
         public MeetingItem Item { get; private set; }
 
+        public MeetingEvent(MeetingItem item)
+        {
+            Item = item;
+            Id = System.Guid.NewGuid();
+            log = LogHelper.GetLogger();
+            EventSubscriber.Subscribe(item, typeof(ItemEvents_10_Event), this, "Item");
+        }
+
         private void ItemAfterWrite()
         {
             log.Info("MeetingEvent." + System.Reflection.MethodBase.GetCurrentMethod().Name);

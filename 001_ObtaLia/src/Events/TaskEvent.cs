@@ -16,6 +16,14 @@ namespace ObtaLia.Events
         /// </summary>
         public TaskItem Item { get; private set; }
 
+        public TaskEvent(TaskItem item)
+        {
+            Item = item;
+            Id = System.Guid.NewGuid();
+            log = LogHelper.GetLogger();
+            EventSubscriber.Subscribe(item, typeof(ItemEvents_10_Event), this, "Item");
+        }
+
         private void ItemAfterWrite()
         {
             log.Info("TaskEvent." + System.Reflection.MethodBase.GetCurrentMethod().Name);

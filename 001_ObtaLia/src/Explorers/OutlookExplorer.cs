@@ -25,6 +25,15 @@ namespace ObtaLia.Explorers
         public event ExplorerWrapperClosedEventHandler Closed;
         static private log4net.ILog log;
 
+        public OutlookExplorer(Explorer explorer)
+        {
+            log = LogHelper.GetLogger();
+            _explorer = explorer;
+            Id = Guid.NewGuid();
+            EventSubscriber.Subscribe(explorer, typeof(ExplorerEvents_10_Event), this, "");
+            ((ExplorerEvents_10_Event)explorer).Close += () => Closed?.Invoke(Id);
+        }
+
         public void Activate()
         {
             // Seeding the name here keeps the first FolderSwitch after activation from logging a

@@ -23,6 +23,12 @@ namespace ObtaLia.Inspectors
             log.Info("PostInspector()");
         }
 
+        protected override void Initialize()
+        {
+            Item = _inspector.CurrentItem;
+            Item.AfterWrite += Item_AfterWrite;
+        }
+
         /// <summary>
         /// Saving the appointment refreshes the add-in UI so the enabled state and labels are
         /// rechecked.

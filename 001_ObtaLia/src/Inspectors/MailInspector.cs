@@ -21,6 +21,7 @@ namespace ObtaLia.Inspectors
         {
             log = LogHelper.GetLogger();
             log.Info("MailInspector()");
+            ((InspectorEvents_10_Event)inspector).Activate += Activated;
         }
 
         /// <summary>

@@ -30,6 +30,8 @@ namespace ObtaLia.Inspectors
             // A fresh Guid per wrapper, so two windows on the same item still get distinct ids.
             Id = Guid.NewGuid();
             _inspector = inspector;
+            // Close and the subclass's window handlers, by the names of the inspector's events.
+            EventSubscriber.Subscribe(inspector, typeof(InspectorEvents_10_Event), this, "");
         }
         /// <summary>
         /// Returns null for every message class without a wrapper, including those logged as

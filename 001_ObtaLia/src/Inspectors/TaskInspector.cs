@@ -16,9 +16,6 @@ namespace ObtaLia.Inspectors
         private const string ClassName = "TaskItemInspectorWrapper";
         static log4net.ILog log;
 
-        /// <summary>
-        /// Item is never set here and stays null.
-        /// </summary>
         public TaskItem Item { get; private set; }
 
         public TaskInspector(Inspector inspector)
@@ -26,6 +23,8 @@ namespace ObtaLia.Inspectors
         {
             log = LogHelper.GetLogger();
             log.Info("TaskItemInspectorWrapper()");
+            Item = inspector.CurrentItem;
+            EventSubscriber.Subscribe(Item, typeof(ItemEvents_10_Event), this, "");
         }
 
         protected override void Activate()
