@@ -17,7 +17,6 @@ namespace Tests
     public sealed class PipeServerFixture : IDisposable
     {
         public const string ClientId = "test-client";
-        public const string AddInClientId = "outlook-addin";
         public const int MinVersion = 1000;
         public const int MaxVersion = 2000;
 
@@ -27,13 +26,14 @@ namespace Tests
         public object LastReceived;
         public string LastActionId;
         public Func<Response> Labels = () => new Response { Status = ResponseStatus.Success };
+        public Response Answer = new Response { Status = ResponseStatus.Success, ErrorCode = ErrorCode.None };
 
         public PipeServerFixture()
         {
             Server = new VelririxMultiPipeServer(new ReadOnlyDictionary<string, string>(new Dictionary<string, string>
             {
                 [ClientId] = "Test",
-                [AddInClientId] = "Outlook"
+                [ObtaLia.Utilities.Constants.OutlookAddInClientId] = "Outlook"
             }), MinVersion, MaxVersion);
             Server.OnNewLogEntry += s => { lock (Log) Log.Add(s); };
             Server.OnEventReceive += (r, e, a) => Receive(r, e, a);
@@ -50,7 +50,7 @@ namespace Tests
             LastRequest = request;
             LastReceived = received;
             LastActionId = actionId;
-            return new Response { Status = ResponseStatus.Success, ErrorCode = ErrorCode.None };
+            return Answer;
         }
 
         /// <summary>Authenticates with its own stream, then sends one raw request text.</summary>

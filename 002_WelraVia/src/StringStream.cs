@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Pipes;
 using System.Text;
 using System.Threading;
@@ -47,15 +48,16 @@ namespace WelraVia
             {
                 //ReadAsync
                 bytesRead = await _pipeIoStream.ReadAsync(msgBuffer, 0, msgBuffer.Length, _cancellationToken);
+                if (bytesRead == 0) throw new IOException("Pipe closed"); //the peer closed its end
                 //buffer array decoded with utf-8 encoder
                 part = Encoding.UTF8.GetString(msgBuffer, 0, bytesRead);
                 //appending string from array
                 msgBuilder.Append(part);
                 //resetting array
                 msgBuffer = new byte[msgBuffer.Length];
-            } while (bytesRead > 0 && (IsMessageModeSupported
+            } while (IsMessageModeSupported
                          ? !_pipeIoStream.IsMessageComplete //message complete flag
-                         : part.IndexOf('\0') < 0)); //terminator not yet read
+                         : part.IndexOf('\0') < 0); //terminator not yet read
 
             //Converting stringBuilder to string
             var cypherText = msgBuilder.ToString();
