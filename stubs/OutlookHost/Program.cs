@@ -50,7 +50,6 @@ namespace OutlookHost
         public readonly Explorer Explorer;
         public OutlookAddIn AddIn;
         public IRibbonExtensibility Ribbon;
-        private readonly PendingWork _pendingWork = new PendingWork();
         private readonly Dictionary<string, XElement> _customUi = new Dictionary<string, XElement>();
         private readonly Folder _inbox = new Folder { Name = "Inbox", FolderPath = @"\\me\Inbox", Store = new Store { StoreID = "store-1" } };
         private readonly Folder _calendar = new Folder { Name = "Calendar", FolderPath = @"\\me\Calendar", Store = new Store { StoreID = "store-1" } };
@@ -188,11 +187,15 @@ namespace OutlookHost
             return Ribbon.GetType().GetMethod(method).Invoke(Ribbon, new[] { argument });
         }
 
-        /// <summary>Runs a call as Outlook's UI thread would, and waits for the async work it starts.</summary>
+        /// <summary>
+        /// Runs a call as Outlook's UI thread would, and waits for the async work it starts; work
+        /// that waits for an app that is not there goes on in the background after 30 seconds.
+        /// </summary>
         public void Run(Action action)
         {
+            var pendingWork = new PendingWork();
             SynchronizationContext previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(_pendingWork);
+            SynchronizationContext.SetSynchronizationContext(pendingWork);
             try
             {
                 action();
@@ -201,7 +204,7 @@ namespace OutlookHost
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
-            _pendingWork.Wait();
+            if (!pendingWork.Wait()) Console.WriteLine("  (the add-in's work goes on in the background)");
         }
 
         private class RibbonControl : IRibbonControl
@@ -251,9 +254,9 @@ namespace OutlookHost
             });
         }
 
-        public void Wait()
+        public bool Wait()
         {
-            SpinWait.SpinUntil(() => Volatile.Read(ref _operations) == 0, TimeSpan.FromSeconds(60));
+            return SpinWait.SpinUntil(() => Volatile.Read(ref _operations) == 0, TimeSpan.FromSeconds(30));
         }
     }
 }
