@@ -35,13 +35,19 @@ namespace Tests
 
         private static void StartFakeApp()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "obtalia-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string app = Path.Combine(dir, "VelririxService");
-            File.Copy("/bin/sleep", app);
-            Process.Start("chmod", $"+x \"{app}\"").WaitForExit();
-            Process fakeApp = Process.Start(new ProcessStartInfo(app, "600") { UseShellExecute = false });
+            Process fakeApp = StartSleepNamed("VelririxService");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => fakeApp.Kill();
+        }
+
+        /// <summary>A copy of sleep under another process name, such as OUTLOOK.</summary>
+        public static Process StartSleepNamed(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string program = Path.Combine(dir, name);
+            File.Copy("/bin/sleep", program);
+            Process.Start("chmod", $"+x \"{program}\"").WaitForExit();
+            return Process.Start(new ProcessStartInfo(program, "600") { UseShellExecute = false });
         }
     }
 }

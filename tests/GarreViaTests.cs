@@ -3,7 +3,6 @@ using System.Collections;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using GarreVia;
@@ -37,15 +36,7 @@ namespace Tests
         }
 
         /// <summary>A copy of sleep named OUTLOOK, which counts as Outlook running.</summary>
-        private static Process StartOutlook()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "garrevia-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string outlook = Path.Combine(dir, "OUTLOOK");
-            File.Copy("/bin/sleep", outlook);
-            Process.Start("chmod", $"+x \"{outlook}\"").WaitForExit();
-            return Process.Start(new ProcessStartInfo(outlook, "60") { UseShellExecute = false });
-        }
+        private static Process StartOutlook() => AddInHost.StartSleepNamed("OUTLOOK");
 
         private static void StopOutlook(Process outlook)
         {
