@@ -15,6 +15,7 @@ namespace Tests
     {
         private static readonly object Gate = new object();
         private static OutlookHost.Host _host;
+        private static Process _fakeApp;
 
         public static OutlookHost.Host Get(PipeServerFixture server)
         {
@@ -35,8 +36,16 @@ namespace Tests
 
         private static void StartFakeApp()
         {
-            Process fakeApp = StartSleepNamed("VelririxService");
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => fakeApp.Kill();
+            _fakeApp = StartSleepNamed("VelririxService");
+        }
+
+        /// <summary>Ends the app's copy of sleep, if the add-in was loaded; the pipe fixture calls it when disposed.</summary>
+        public static void StopFakeApp()
+        {
+            lock (Gate)
+            {
+                if (_fakeApp != null) StopSleep(_fakeApp);
+            }
         }
 
         /// <summary>A copy of sleep under another process name, such as OUTLOOK.</summary>
@@ -48,6 +57,14 @@ namespace Tests
             File.Copy("/bin/sleep", program);
             Process.Start("chmod", $"+x \"{program}\"").WaitForExit();
             return Process.Start(new ProcessStartInfo(program, "600") { UseShellExecute = false });
+        }
+
+        /// <summary>Ends a copy that StartSleepNamed started and removes its folder.</summary>
+        public static void StopSleep(Process sleep)
+        {
+            if (!sleep.HasExited) sleep.Kill();
+            sleep.WaitForExit();
+            Directory.Delete(Path.GetDirectoryName(sleep.StartInfo.FileName), true);
         }
     }
 }

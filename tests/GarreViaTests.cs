@@ -38,12 +38,6 @@ namespace Tests
         /// <summary>A copy of sleep named OUTLOOK, which counts as Outlook running.</summary>
         private static Process StartOutlook() => AddInHost.StartSleepNamed("OUTLOOK");
 
-        private static void StopOutlook(Process outlook)
-        {
-            if (!outlook.HasExited) outlook.Kill();
-            outlook.WaitForExit();
-        }
-
         [Fact]
         public void InstallStopsWhileOutlookRunsAndPassesWhenNone()
         {
@@ -57,7 +51,7 @@ namespace Tests
             }
             finally
             {
-                StopOutlook(outlook);
+                AddInHost.StopSleep(outlook);
             }
         }
 
@@ -75,7 +69,7 @@ namespace Tests
             }
             finally
             {
-                StopOutlook(outlook);
+                AddInHost.StopSleep(outlook);
             }
         }
 
@@ -90,7 +84,7 @@ namespace Tests
             }
             finally
             {
-                StopOutlook(outlook);
+                AddInHost.StopSleep(outlook);
             }
         }
     }

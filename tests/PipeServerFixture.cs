@@ -69,7 +69,11 @@ namespace Tests
             }
         }
 
-        public void Dispose() => Server.Stop();
+        public void Dispose()
+        {
+            Server.Stop();
+            AddInHost.StopFakeApp();
+        }
     }
 
     [CollectionDefinition("pipe")]
