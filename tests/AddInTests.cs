@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Microsoft.Office.Interop.Outlook;
 using ObtaLia.Properties;
 using OutlookHost;
@@ -110,14 +111,29 @@ namespace Tests
             var helper = _host.AddIn.IpcHelper;
             Assert.Equal(ResponseStatus.Success, helper.SendDataObjectAsync(new OutlookEmail { Subject = "before" }).Result.Status);
 
-            _server.Server.Stop();
-            _ = _server.Server.Start();
+            // Stopped while no client is connected, the app ends its accept loop all the same.
+            int start;
+            lock (_server.Log) start = _server.Log.Count;
+            helper.IpcClient.Disconnect();
+            SpinWait.SpinUntil(() => { lock (_server.Log) return _server.Log.Skip(start).Any(l => l.Contains("Removed server instance")); }, 5000);
+            RestartServer();
+            Assert.Equal(ResponseStatus.Success, helper.SendDataObjectAsync(new OutlookEmail { Subject = "reconnected" }).Result.Status);
+
+            RestartServer();
             helper.SendDataObjectAsync(new OutlookEmail { Subject = "lost" }).Wait();
 
             Response response = helper.SendDataObjectAsync(new OutlookEmail { Subject = "after" }).Result;
             Assert.Equal(ResponseStatus.Success, response.Status);
             Assert.Equal("after", ((OutlookEmail)_server.LastReceived).Subject);
             Assert.Equal(ClientState.Connected, helper.IpcClient.State);
+        }
+
+        private void RestartServer()
+        {
+            _server.Server.Stop();
+            // The accept loop ends, and the pipe it waited on is released without an exception.
+            Assert.True(_server.Accepting.Wait(5000));
+            _server.Accepting = _server.Server.Start();
         }
     }
 }

@@ -21,6 +21,8 @@ namespace Tests
         public const int MaxVersion = 2000;
 
         public readonly VelririxMultiPipeServer Server;
+        /// <summary>The accept loop of the last Start.</summary>
+        public Task Accepting;
         public readonly List<string> Log = new List<string>();
         public RequestType LastRequest;
         public object LastReceived;
@@ -42,7 +44,7 @@ namespace Tests
             Server.OnNavigationRequested += (r, n) => Receive(r, n, null);
             Server.OnDeepLinkReceived += (r, d) => Receive(r, d, null);
             Server.GetVelririxOptionsLabels += () => Labels();
-            _ = Server.Start();
+            Accepting = Server.Start();
         }
 
         private Response Receive(RequestType request, object received, string actionId)

@@ -46,6 +46,18 @@ namespace Tests
         }
 
         [Fact]
+        public async Task AClientWhoseHealthCheckFailedStillDisconnects()
+        {
+            OutlookIpcClient client = await Connected();
+            client.State = ClientState.ServerNotRunning; // as a failed health check leaves it
+
+            client.Disconnect();
+
+            Assert.Equal(ClientState.NotConnected, client.State);
+            Assert.False(await client.CheckConnection());
+        }
+
+        [Fact]
         public async Task ClientsOutsideTheListAreRefused()
         {
             var stranger = new OutlookIpcClient("stranger", "1500");

@@ -59,6 +59,9 @@ namespace WelraVia
             // The same source goes to every instance, so cancelling it ends the accept loop and is
             // shared by all instances.
             _cancellationTokenSource = new CancellationTokenSource();
+            // This loop watches its own source, so after Stop and a new Start it ends instead of
+            // running beside the new loop.
+            var cancellationToken = _cancellationTokenSource.Token;
 
             if (_cancellationTokenSource.IsCancellationRequested)
             {
@@ -66,7 +69,7 @@ namespace WelraVia
                 return;
             }
 
-            while (!_cancellationTokenSource.IsCancellationRequested)
+            while (!cancellationToken.IsCancellationRequested)
             {
                 // Polls rather than waits on a signal; a slot frees only when an instance raises
                 // Disconnected.
@@ -80,7 +83,7 @@ namespace WelraVia
                 // instance still being removed.
                 var serverInstanceId = _nextServerInstanceId++;
 
-                var pipeServer = await WaitForConnectionAsync(serverInstanceId, _cancellationTokenSource.Token);
+                var pipeServer = await WaitForConnectionAsync(serverInstanceId, cancellationToken);
                 // Null means creating or connecting the pipe failed; the loop just tries again
                 // with the next id.
                 if (pipeServer != null)
@@ -159,7 +162,9 @@ namespace WelraVia
 
             try
             {
-                await serverStream.WaitForConnectionAsync(cancellationToken);
+                // Closing the pipe ends the wait where the platform's wait does not watch the token.
+                using (cancellationToken.Register(serverStream.Dispose))
+                    await serverStream.WaitForConnectionAsync(cancellationToken);
                 Log("Received connection request", serverInstanceId);
 
                 return new VelririxPipeServer(serverInstanceId, serverStream, _cancellationTokenSource);
@@ -168,17 +173,18 @@ namespace WelraVia
             {
                 // Releases the pipe after a cancelled or failed wait, so the slot in the pipe
                 // limit is not held.
-                serverStream.Disconnect();
+                serverStream.Dispose();
                 return null;
             }
         }
 
         /// <summary>
-        /// Stops every instance but leaves them in the dictionary; each is removed only by its own
-        /// Disconnected event.
+        /// Ends the accept loop and stops every instance but leaves them in the dictionary; each is
+        /// removed only by its own Disconnected event.
         /// </summary>
         public void Stop()
         {
+            if (_hasStarted) _cancellationTokenSource.Cancel();
             foreach (var entry in _serverInstances)
             {
                 try

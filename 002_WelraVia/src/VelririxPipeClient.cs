@@ -54,6 +54,10 @@ namespace WelraVia
             var result = new ConnectionStatus(ClientState.NotConnected, ErrorCode.UnKnown);
             try
             {
+                // A pipe left from an earlier connection is released before it is replaced.
+                _pipeClient?.Dispose();
+                _stream?.Dispose();
+                _cancellationTokenSource?.Dispose();
                 _cancellationTokenSource = new CancellationTokenSource();
                 _pipeClient = new NamedPipeClientStream(".", PipeCredential.PipeName, PipeDirection.InOut,
                     PipeOptions.Asynchronous);
@@ -162,6 +166,7 @@ namespace WelraVia
                     _cancellationTokenSource.Cancel();
                     break;
                 case ClientState.Connected:
+                case ClientState.ServerNotRunning:
                     Dispose();
                     break;
                 default:

@@ -43,6 +43,7 @@ namespace WelraVia
         private NamedPipeServerStream _pipeServer;
         private StringStream _stream;
         private bool _isServerRunning;
+        private int _isDisconnected;
 
 
         public async void StartServingAsync(ReadOnlyDictionary<string, string> validClientIds,
@@ -283,6 +284,8 @@ namespace WelraVia
 
         private void Disconnect()
         {
+            // Once only, whichever of a failed authentication, the serving loop or Stop comes first.
+            if (Interlocked.Exchange(ref _isDisconnected, 1) == 1) return;
             if (_pipeServer.IsConnected)
             {
                 OnStatusChanged?.Invoke("Disconnecting client");
