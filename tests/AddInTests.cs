@@ -103,6 +103,10 @@ namespace Tests
             Assert.Equal(RequestType.LogException, _server.LastRequest);
             Assert.Equal("lost item", received.Message);
             Assert.Equal("System.InvalidOperationException", received.ExType);
+
+            // An event that cannot be converted is reported the same way, from the button.
+            Press("eventVelririxOptionsMenu", new AppointmentItem { EntryID = "APPT-2", Subject = "No dates", AllDayEvent = true });
+            Assert.Equal("System.ArgumentOutOfRangeException", Assert.IsType<OutlookExceptionData>(_server.LastReceived).ExType);
         }
 
         [Fact]

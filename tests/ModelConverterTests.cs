@@ -127,7 +127,7 @@ namespace Tests
             {
                 var entry = new AddressEntry { Name = "Mia", Address = "/o=ex/cn=mia", Type = "EX" };
                 _host.Application.Session.CurrentUser = new Recipient { Address = "/o=ex/cn=mia", AddressEntry = entry };
-                entry.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x800F101E", new[] { "smtp:alias@example.org", "SMTP:mia@example.org" });
+                entry.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x800F101E", new object[] { "smtp:alias@example.org", "SMTP:mia@example.org" });
                 Assert.Equal("mia@example.org", _converter.MailItemToOutlookEmail(new MailItem()).CurrentUser.Email);
 
                 entry.PropertyAccessor.SetProperty(SmtpProperty, "mia@smtp.org");

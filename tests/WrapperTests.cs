@@ -59,6 +59,11 @@ namespace Tests
 
             inspector.Close(OlInspectorClose.olDiscard);
             Assert.Equal(before, _host.AddIn.Wrappers.Count);
+            foreach (object item in new object[] { new PostItem(), new ContactItem(), new JournalItem() })
+            {
+                _host.Open(item).Close(OlInspectorClose.olDiscard);
+                Assert.Equal(before, _host.AddIn.Wrappers.Count);
+            }
 
             Explorer explorer = _host.Application.Explorers.Add(new Folder { Name = "Sent" }, null);
             Assert.Equal(before + 1, _host.AddIn.Wrappers.Count);

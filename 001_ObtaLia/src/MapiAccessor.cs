@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace ObtaLia
@@ -100,7 +101,8 @@ namespace ObtaLia
         {
             // Never returns null: a missing or unreadable property gives an empty array. Entries
             // are returned exactly as the property holds them.
-            return GetValue<string[]>(address.PropertyAccessor, PR_EMS_AB_PROXY_ADDRESSES) ?? Array.Empty<string>();
+            // A multi-valued property comes back as object[].
+            return GetValue<object[]>(address.PropertyAccessor, PR_EMS_AB_PROXY_ADDRESSES)?.OfType<string>().ToArray() ?? Array.Empty<string>();
         }
 
         public string GetMailSenderSmtp(Outlook.MailItem address)

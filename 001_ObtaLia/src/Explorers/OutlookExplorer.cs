@@ -198,7 +198,7 @@ namespace ObtaLia.Explorers
                         break;
 
                     case NoteItem _:
-                        log.Debug("Email");
+                        log.Debug("NoteItem");
                         break;
 
                     case PostItem _:

@@ -31,7 +31,8 @@ namespace ObtaLia.Inspectors
 
         /// <summary>
         /// Drops the COM reference, then forces a collection and waits for finalizers so the
-        /// runtime callable wrapper is released promptly.
+        /// runtime callable wrapper is released promptly; the base Close then drops the inspector
+        /// and raises Closed.
         /// </summary>
         protected override void Close()
         {
@@ -39,6 +40,7 @@ namespace ObtaLia.Inspectors
             Item = null;
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
+            base.Close();
         }
     }
 }

@@ -28,8 +28,7 @@ namespace ObtaLia.Inspectors
         }
 
         /// <summary>
-        /// After the forced collection, Item is read back from the inspector, so it is not left
-        /// null after Close.
+        /// After the forced collection, the base Close drops the inspector and raises Closed.
         /// </summary>
         protected override void Close()
         {
@@ -37,7 +36,7 @@ namespace ObtaLia.Inspectors
             Item = null;
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
-            Item = _inspector.CurrentItem;
+            base.Close();
         }
 
         protected override void Initialize()

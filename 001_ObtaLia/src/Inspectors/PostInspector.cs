@@ -38,8 +38,7 @@ namespace ObtaLia.Inspectors
         }
 
         /// <summary>
-        /// Overrides the base Close without calling it, so the inspector reference is kept and
-        /// Closed is not raised.
+        /// Drops the item, then lets the base Close drop the inspector and raise Closed.
         /// </summary>
         protected override void Close()
         {
@@ -48,6 +47,7 @@ namespace ObtaLia.Inspectors
 
             GC.Collect();
             GC.WaitForPendingFinalizers();
+            base.Close();
         }
     }
 }

@@ -235,7 +235,16 @@ namespace ObtaLia.UI
                 return;
             }
 
-            var outlookEvent = _modelConverter.AppointmentItemToOutlookEvent(eventItem);
+            OutlookEvent outlookEvent;
+            try
+            {
+                outlookEvent = _modelConverter.AppointmentItemToOutlookEvent(eventItem);
+            }
+            catch (Exception ex)
+            {
+                await _welraVia.SendExceptionAsync(ex);
+                return;
+            }
 
             SendToVelririxApp(outlookEvent);
         }

@@ -34,6 +34,7 @@ namespace ObtaLia.Utilities
                 await Task.Delay(10000);
             }
             catch { }
+            finally { proc.Dispose(); }
             return IsVelririxServiceRunning();
         }
     }
