@@ -88,16 +88,15 @@ namespace WelraVia
                 // with the next id.
                 if (pipeServer != null)
                 {
-                    var newServerInstance = pipeServer;
                     // Registered before handlers attach so the count check sees this instance
                     // right away.
-                    _serverInstances[newServerInstance.ServerInstanceId] = newServerInstance;
-                    AttachHandlers(newServerInstance);
-                    Log("Connection established successfully", newServerInstance.ServerInstanceId);
+                    _serverInstances[pipeServer.ServerInstanceId] = pipeServer;
+                    AttachHandlers(pipeServer);
+                    Log("Connection established successfully", pipeServer.ServerInstanceId);
                     // Not awaited, so the loop goes back to accepting while this client is served.
                     _ = Task.Run(() =>
                     {
-                        newServerInstance.StartServingAsync(_clientIds, _minClientVersion, _maxClientVersion);
+                        pipeServer.StartServingAsync(_clientIds, _minClientVersion, _maxClientVersion);
                     });
                 }
             }

@@ -12,12 +12,12 @@ namespace WelraVia
     internal class VelririxPipeServer
     {
         public VelririxPipeServer(int serverInstanceId, NamedPipeServerStream serverStream,
-            CancellationTokenSource cancellationToken)
+            CancellationTokenSource cancellationTokenSource)
         {
             _serverInstanceId = serverInstanceId;
             _pipeServer = serverStream;
-            _cancellationTokenSource = cancellationToken;
-            _stream = new StringStream(_pipeServer, new Encrypt(PipeCredential.EncryptionKey), cancellationToken.Token);
+            _cancellationTokenSource = cancellationTokenSource;
+            _stream = new StringStream(_pipeServer, new Encrypt(PipeCredential.EncryptionKey), cancellationTokenSource.Token);
         }
 
 
@@ -65,11 +65,11 @@ namespace WelraVia
             {
                 try
                 {
-                    string cypherText = await _stream.ReadStringAsync();
+                    string message = await _stream.ReadStringAsync();
                     JObject msgObject;
                     try
                     {
-                        msgObject = JObject.Parse(cypherText);
+                        msgObject = JObject.Parse(message);
                     }
                     catch (Exception ex) //Json parsing exception
                     {
