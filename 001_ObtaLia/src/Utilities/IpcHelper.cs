@@ -30,11 +30,11 @@ namespace ObtaLia.Utilities
         /// <summary>
         ///   <para>Gets a response from SendDataObject.  Connects the client if needed so that the data object reaches the service.</para> 
         /// </summary>
-        /// <param name="outlookEvent"></param>
+        /// <param name="dataObject"></param>
         /// <returns>
         ///   <para>Returns a WelraVia Response object. </para>
         /// </returns>
-        public async Task<Response> SendDataObjectAsync(OutlookDataObject outlookEvent)
+        public async Task<Response> SendDataObjectAsync(OutlookDataObject dataObject)
         {
             // Disconnected is treated as final: no connect attempt is made from this state. Only
             // other non-connected states try to connect.
@@ -60,7 +60,7 @@ namespace ObtaLia.Utilities
 
             if (_outlookIpcClient.State == ClientState.Connected)
             {
-                Response response = await SendDataObjectInternalAsync(outlookEvent);
+                Response response = await SendDataObjectInternalAsync(dataObject);
                 // Only a NotConnected failure leads to reconnecting. Any other error is returned
                 // unchanged. The resend happens at most once, and its result is returned whatever
                 // it is.
@@ -80,7 +80,7 @@ namespace ObtaLia.Utilities
                             Message = connectionStatus.ErrorCode.ToString() 
                         };
                     }
-                    response = await SendDataObjectInternalAsync(outlookEvent);
+                    response = await SendDataObjectInternalAsync(dataObject);
                 }
 
                 return response;
@@ -160,13 +160,11 @@ namespace ObtaLia.Utilities
         {
             if (obj is OutlookEvent theEvent)
             {
-                Response response = await _outlookIpcClient.SendEvent(request: RequestType.SendToVelririx, outlookEvent: theEvent, string.Empty);
-                return response;
+                return await _outlookIpcClient.SendEvent(request: RequestType.SendToVelririx, outlookEvent: theEvent, string.Empty);
             }
             if (obj is OutlookEmail email)
             {
-                Response response = await _outlookIpcClient.SendEmail(request: RequestType.SendToVelririx, outlookEmail: email);
-                return response;
+                return await _outlookIpcClient.SendEmail(request: RequestType.SendToVelririx, outlookEmail: email);
             }
             // Any other data object, including null, throws ArgumentException. This method does
             // not catch it.
