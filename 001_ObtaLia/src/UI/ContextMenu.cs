@@ -76,23 +76,16 @@ namespace ObtaLia.UI
         /// </summary>
         public string GetCustomUI(string ribbonId)
         {
-            string xmlFragment;
-
             switch (ribbonId)
             {
                 case "Microsoft.Outlook.Appointment":
-                    xmlFragment = GetResourceText("ObtaLia.UI.EventRibbon.xml");
-                    return xmlFragment;
+                    return GetResourceText("ObtaLia.UI.EventRibbon.xml");
 
                 case "Microsoft.Outlook.Explorer":
-                    xmlFragment = GetResourceText("ObtaLia.UI.ContextMenu.xml");
-                    return xmlFragment;
+                    return GetResourceText("ObtaLia.UI.ContextMenu.xml");
 
                 case "Microsoft.Outlook.Mail.Read":
-                    // Spelled with a different case than the other resources; it still loads
-                    // because the lookup ignores case.
-                    xmlFragment = GetResourceText("ObtaLia.UI.MailRibbon.xml");
-                    return xmlFragment;
+                    return GetResourceText("ObtaLia.UI.MailRibbon.xml");
 
                 default:
                     return null;
@@ -119,8 +112,7 @@ namespace ObtaLia.UI
             PictureConverter pc = new PictureConverter();
             if(string.Equals("sync", imageName))
             {
-                System.Drawing.Bitmap bitmap = ObtaLia.Properties.Resources.sync;
-                return pc.ImageToPictureDisp(bitmap);
+                return pc.ImageToPictureDisp(ObtaLia.Properties.Resources.sync);
             }
             return null;
         }
@@ -282,8 +274,7 @@ namespace ObtaLia.UI
                 if (isVelririxProcessStarted)
                 {
                     _log.Info($"SendToVelririxApp| {UiText.AppName} started");
-                    var response = await _welraVia.SendDataObjectAsync(obj);
-                    ProcessResponse(response);
+                    ProcessResponse(await _welraVia.SendDataObjectAsync(obj));
                 }
                 else
                 {
