@@ -17,8 +17,8 @@ namespace ObtaLia.Explorers
         /// Holds the last folder name that was logged, so FolderSwitch can skip switches that land
         /// on a folder with the same name.
         /// </summary>
-        public string _currentFolderName { get; private set; }
-        public Explorer _explorer { get; protected set; }
+        public string CurrentFolderName { get; private set; }
+        public Explorer Explorer { get; protected set; }
         public Guid Id { get; protected set; }
         public List<MailItem> Items { get; set; }
 
@@ -28,7 +28,7 @@ namespace ObtaLia.Explorers
         public OutlookExplorer(Explorer explorer)
         {
             log = LogHelper.GetLogger();
-            _explorer = explorer;
+            Explorer = explorer;
             Id = Guid.NewGuid();
             EventSubscriber.Subscribe(explorer, typeof(ExplorerEvents_10_Event), this, "");
             ((ExplorerEvents_10_Event)explorer).Close += () => Closed?.Invoke(Id);
@@ -38,8 +38,8 @@ namespace ObtaLia.Explorers
         {
             // Seeding the name here keeps the first FolderSwitch after activation from logging a
             // change out of null.
-            _currentFolderName = this._explorer.CurrentFolder.Name;
-            log.Info("folder=" + (_currentFolderName != null ? _currentFolderName : "null"));
+            CurrentFolderName = this.Explorer.CurrentFolder.Name;
+            log.Info("folder=" + (CurrentFolderName != null ? CurrentFolderName : "null"));
         }
 
         public void AttachmentSelectionChange()
@@ -53,7 +53,7 @@ namespace ObtaLia.Explorers
             // line instead.
             if (newFolder is Folder folder)
             {
-                log.Info(cancel.ToString() + ", current=" + (this._explorer.CurrentFolder?.FolderPath ?? "null") + ", new=" + folder.FolderPath);
+                log.Info(cancel.ToString() + ", current=" + (this.Explorer.CurrentFolder?.FolderPath ?? "null") + ", new=" + folder.FolderPath);
             }
             else
             {
@@ -107,11 +107,11 @@ namespace ObtaLia.Explorers
                 // so with several windows open only the active one logs it.
                 Explorer activeExplorer = Globals.OutlookAddIn.OutlookApplication.ActiveExplorer();
 
-                if (this._explorer == activeExplorer)
+                if (this.Explorer == activeExplorer)
                 {
                     // CurrentView still holds the old view at this point, because the switch has
                     // not happened yet.
-                    log.Info(string.Format("possibly leaving {0}, new View = {1}", this._explorer.CurrentView.Name, view.Name));
+                    log.Info(string.Format("possibly leaving {0}, new View = {1}", this.Explorer.CurrentView.Name, view.Name));
                 }
             }
             else
@@ -123,13 +123,13 @@ namespace ObtaLia.Explorers
 
         public void Deactivate()
         {
-            log.Info(this._currentFolderName ?? "");
+            log.Info(this.CurrentFolderName ?? "");
         }
 
         public void FolderSwitch()
         {
-            string previousFolderName = this._currentFolderName;
-            string currentFolderName = this._explorer.CurrentFolder.Name;
+            string previousFolderName = this.CurrentFolderName;
+            string currentFolderName = this.Explorer.CurrentFolder.Name;
 
             // Names are compared ignoring case, so two folders whose names differ only in case, or
             // share a name in different stores, count as no switch and are not logged.
@@ -140,9 +140,9 @@ namespace ObtaLia.Explorers
 
             // Updated only after a real change, so the name is logged at most once for each
             // switch.
-            this._currentFolderName = currentFolderName;
+            this.CurrentFolderName = currentFolderName;
 
-            log.Info("old=" + (previousFolderName ?? "null") + ", new=" + (this._currentFolderName ?? "null") + ")");
+            log.Info("old=" + (previousFolderName ?? "null") + ", new=" + (this.CurrentFolderName ?? "null") + ")");
         }
 
         public void InlineResponse(object item)
@@ -157,18 +157,17 @@ namespace ObtaLia.Explorers
 
         public void SelectionChange()
         {
-            Selection selection = this._explorer.Selection;
             // The count and item come from the application's active explorer, not from this
             // wrapper's window, so the result depends on which window has focus.
-            Selection selection2 = Globals.OutlookAddIn.OutlookApplication.ActiveExplorer().Selection;
-            int count = selection2 != null ? selection2.Count : 0;
+            Selection selection = Globals.OutlookAddIn.OutlookApplication.ActiveExplorer().Selection;
+            int count = selection != null ? selection.Count : 0;
 
             // Only a single selected item is classified; an empty selection or several items log
             // nothing.
             if (count == 1)
             {
                 // Outlook collections start at 1, so this is the first and only selected item.
-                object obj = selection2[1];
+                object obj = selection[1];
                 // Cases are tested in order and the first type that matches wins; any type not
                 // listed logs "unknown".
                 switch (obj)
@@ -248,13 +247,13 @@ namespace ObtaLia.Explorers
         {
             // Checking for null first keeps a missing view apart from an object that is not a
             // View, and the two log different text.
-            if (_explorer.CurrentView == null)
+            if (Explorer.CurrentView == null)
             {
                 log.Info("null");
                 return;
             }
 
-            if (_explorer.CurrentView is View view)
+            if (Explorer.CurrentView is View view)
             {
                 log.Info(view.Name ?? "");
             }
