@@ -77,26 +77,22 @@ namespace ObtaLia.Inspectors
         {
             // The method name comes from reflection at run time, so renaming a handler changes its
             // log text.
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void AttachmentAdd(Attachment attachment)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void AttachmentRead(Attachment attachment)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void AttachmentRemove(Attachment attachment)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         /// <summary>
@@ -104,32 +100,27 @@ namespace ObtaLia.Inspectors
         /// </summary>
         private void BeforeAttachmentAdd(Attachment attachment, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeAttachmentPreview(Attachment attachment, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeAttachmentRead(Attachment attachment, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeAttachmentSave(Attachment attachment, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeAttachmentWriteToTempFile(Attachment attachment, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         /// <summary>
@@ -137,14 +128,12 @@ namespace ObtaLia.Inspectors
         /// </summary>
         private void BeforeAutoSave(ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeCheckNames(ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         /// <summary>
@@ -152,26 +141,22 @@ namespace ObtaLia.Inspectors
         /// </summary>
         private void BeforeDelete(object item, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void BeforeRead()
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void CustomAction(object action, object response, ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void CustomPropertyChange(string name)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         /// <summary>
@@ -179,26 +164,22 @@ namespace ObtaLia.Inspectors
         /// </summary>
         private void Open(ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void PropertyChange(string name)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void ReadComplete(ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         private void Read()
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
 
         /// <summary>
@@ -206,8 +187,7 @@ namespace ObtaLia.Inspectors
         /// </summary>
         private void Write(ref bool cancel)
         {
-            string szMethod = $"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}";
-            log.Info(szMethod);
+            log.Info($"TaskItemInspectorWrapper.{MethodBase.GetCurrentMethod().Name}");
         }
     }
 }
