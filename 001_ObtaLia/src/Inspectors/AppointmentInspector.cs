@@ -8,7 +8,7 @@ namespace ObtaLia.Inspectors
     /// </summary>
     internal class AppointmentInspector : OutlookInspector
     {
-        private const string ClassName = "PostInspector";
+        private const string ClassName = "AppointmentInspector";
         private static log4net.ILog log;
         public AppointmentItem Item
         {
@@ -25,7 +25,7 @@ namespace ObtaLia.Inspectors
 
         protected override void Initialize()
         {
-            Item = _inspector.CurrentItem;
+            Item = Inspector.CurrentItem;
             Item.AfterWrite += Item_AfterWrite;
         }
 

@@ -26,7 +26,7 @@ namespace ObtaLia.Inspectors
         protected override void Initialize()
         {
             log.Info("ContactInspector.Initialize()");
-            Item = _inspector.CurrentItem;
+            Item = Inspector.CurrentItem;
         }
 
         /// <summary>

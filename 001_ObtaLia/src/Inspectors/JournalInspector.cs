@@ -14,7 +14,7 @@ namespace ObtaLia.Inspectors
         }
 
         /// <summary>
-        /// Sets Id and _inspector itself and calls Initialize from the constructor, so Item is set
+        /// Sets Id and Inspector itself and calls Initialize from the constructor, so Item is set
         /// as soon as the object is built.
         /// </summary>
         public JournalInspector(Inspector inspector)
@@ -23,7 +23,7 @@ namespace ObtaLia.Inspectors
             log = LogHelper.GetLogger();
             log.Info("JournalInspector()");
             Id = System.Guid.NewGuid();
-            _inspector = inspector;
+            Inspector = inspector;
             Initialize();
         }
 
@@ -42,7 +42,7 @@ namespace ObtaLia.Inspectors
         protected override void Initialize()
         {
             log.Info("\tJournalInspector.Initialize()");
-            Item = _inspector.CurrentItem;
+            Item = Inspector.CurrentItem;
         }
     }
 }

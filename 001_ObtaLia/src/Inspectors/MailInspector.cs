@@ -31,7 +31,7 @@ namespace ObtaLia.Inspectors
         protected override void Initialize()
         {
             log.Info("MailInspector.Initialize()");
-            Item = _inspector.CurrentItem;
+            Item = Inspector.CurrentItem;
             if (Item == null)
             {
                 log.Info ("MailInspector.Initialize(): No current Item.");

@@ -22,14 +22,14 @@ namespace ObtaLia.Inspectors
 
         public Guid Id { get; protected set; }
 
-        public Inspector _inspector { get; protected set; }
+        public Inspector Inspector { get; protected set; }
 
 
         protected OutlookInspector(Inspector inspector)
         {
             // A fresh Guid per wrapper, so two windows on the same item still get distinct ids.
             Id = Guid.NewGuid();
-            _inspector = inspector;
+            Inspector = inspector;
             // Close and the subclass's window handlers, by the names of the inspector's events.
             EventSubscriber.Subscribe(inspector, typeof(InspectorEvents_10_Event), this, "");
         }
@@ -45,11 +45,11 @@ namespace ObtaLia.Inspectors
             dynamic item = inspector.CurrentItem;
             // MessageClass is read late-bound because CurrentItem's concrete COM type depends on
             // the item kind.
-            dynamic p = item.GetType().InvokeMember("MessageClass", BindingFlags.GetProperty, null, inspector.CurrentItem, null).ToString();
-            log.Debug($"{p.ToString()}");
+            string messageClass = item.GetType().InvokeMember("MessageClass", BindingFlags.GetProperty, null, inspector.CurrentItem, null).ToString();
+            log.Debug(messageClass);
             // Matching is exact and case-sensitive, so a derived class such as "IPM.Note.Custom"
             // falls to the default branch and yields null.
-            switch (p as string)
+            switch (messageClass)
             {
                 case "IPM.Appointment":
                     log.Info("Wrapper: IPM.Appointment");
@@ -107,7 +107,7 @@ namespace ObtaLia.Inspectors
                     log.Info("Wrapper: IPM.TaskRequest.Update (unsupported)");
                     break;
                 default:
-                    log.Info($"GetWrapperFor({p}) does not yet have a supported wrapper -- returning null.");
+                    log.Info($"GetWrapperFor({messageClass}) does not yet have a supported wrapper -- returning null.");
                     break;
             }
 
@@ -124,7 +124,7 @@ namespace ObtaLia.Inspectors
         /// </summary>
         protected virtual void Close()
         {
-            _inspector = null;
+            Inspector = null;
             
             LocalClose();
 

@@ -34,7 +34,7 @@ namespace ObtaLia.Inspectors
             log.Info("PostInspector.Initialize()");
             // CurrentItem is assigned straight to PostItem, so a non-post item would fail the cast
             // here.
-            Item = _inspector.CurrentItem;
+            Item = Inspector.CurrentItem;
         }
 
         /// <summary>
