@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using log4net;
-using outlk = Microsoft.Office.Interop.Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook;
 using WelraVia.Objects;
 
 namespace ObtaLia.Models
@@ -17,7 +17,7 @@ namespace ObtaLia.Models
             _logger = LogHelper.GetLogger();
         }
 
-        public OutlookEvent AppointmentItemToOutlookEvent(outlk.AppointmentItem appt)
+        public OutlookEvent AppointmentItemToOutlookEvent(Outlook.AppointmentItem appt)
         {
             DateTime startDateTime;
             DateTime endDateTime;
@@ -53,7 +53,7 @@ namespace ObtaLia.Models
 
             var organizerEmail = GetSmtpEmailAddress(appt.GetOrganizer());
             var invitees = new List<LocalInvitee>();
-            foreach (outlk.Recipient r in appt.Recipients)
+            foreach (Outlook.Recipient r in appt.Recipients)
             {
                 // Unresolved recipients have no reliable address entry, so they are left out
                 // rather than sent with a display name only.
@@ -92,15 +92,15 @@ namespace ObtaLia.Models
             return velririxObject;
         }
 
-        public OutlookEmail MailItemToOutlookEmail(outlk.MailItem mailItem)
+        public OutlookEmail MailItemToOutlookEmail(Outlook.MailItem mailItem)
         {
             var mail = new OutlookEmail
             {
                 Subject = mailItem.Subject,
                 BodyFormat = ConvertToVelririxBodyFormat(mailItem.BodyFormat),
                 Body = mailItem.Body,
-                HtmlBody = mailItem.BodyFormat == outlk.OlBodyFormat.olFormatHTML ? mailItem.HTMLBody : string.Empty,
-                RtfBody = mailItem.BodyFormat == outlk.OlBodyFormat.olFormatRichText ? GetRtfString(mailItem) : string.Empty,
+                HtmlBody = mailItem.BodyFormat == Outlook.OlBodyFormat.olFormatHTML ? mailItem.HTMLBody : string.Empty,
+                RtfBody = mailItem.BodyFormat == Outlook.OlBodyFormat.olFormatRichText ? GetRtfString(mailItem) : string.Empty,
                 ReceivedTime = new DateTimeOffset(mailItem.ReceivedTime).ToUnixTimeMilliseconds(),
             };
 
@@ -118,7 +118,7 @@ namespace ObtaLia.Models
         {
             // Any missing link in the chain yields null, so the caller gets no user object rather
             // than an exception.
-            outlk.AddressEntry addressEntry = Globals.OutlookAddIn?.OutlookApplication?.Session?.CurrentUser?.AddressEntry;
+            Outlook.AddressEntry addressEntry = Globals.OutlookAddIn?.OutlookApplication?.Session?.CurrentUser?.AddressEntry;
 
             if (addressEntry == null)
             {
@@ -147,7 +147,7 @@ namespace ObtaLia.Models
 
         private string GetCurrentUserEmail()
         {
-            outlk.Recipient currentUser = Globals.OutlookAddIn.OutlookApplication.Session.CurrentUser;
+            Outlook.Recipient currentUser = Globals.OutlookAddIn.OutlookApplication.Session.CurrentUser;
             // Non-Exchange entries already carry an SMTP address; Exchange entries hold an
             // internal address that must be resolved.
             if (!"EX".Equals(currentUser.AddressEntry.Type))
@@ -180,9 +180,9 @@ namespace ObtaLia.Models
             return GetSmtpEmailAddress(currentUser.AddressEntry);
         }
 
-        private void PopulateVelririxRecipients(outlk.MailItem outlookObject, OutlookEmail velririxObject)
+        private void PopulateVelririxRecipients(Outlook.MailItem outlookObject, OutlookEmail velririxObject)
         {
-            OutlookRecipient ToVelririxModel(outlk.Recipient recipient)
+            OutlookRecipient ToVelririxModel(Outlook.Recipient recipient)
             {
                 // The MAPI lookup is tried first; only a null result falls back to the address
                 // entry, so an empty string is kept as is.
@@ -194,18 +194,18 @@ namespace ObtaLia.Models
             var toRecipients = new List<OutlookRecipient>();
             var ccRecipients = new List<OutlookRecipient>();
             var bccRecipients = new List<OutlookRecipient>();
-            foreach (outlk.Recipient r in outlookObject.Recipients)
+            foreach (Outlook.Recipient r in outlookObject.Recipients)
             {
                 // Recipient types outside To, CC and BCC are dropped.
                 switch (r.Type)
                 {
-                    case (int)outlk.OlMailRecipientType.olTo:
+                    case (int)Outlook.OlMailRecipientType.olTo:
                         toRecipients.Add(ToVelririxModel(r));
                         break;
-                    case (int)outlk.OlMailRecipientType.olCC:
+                    case (int)Outlook.OlMailRecipientType.olCC:
                         ccRecipients.Add(ToVelririxModel(r));
                         break;
-                    case (int)outlk.OlMailRecipientType.olBCC:
+                    case (int)Outlook.OlMailRecipientType.olBCC:
                         bccRecipients.Add(ToVelririxModel(r));
                         break;
                 }
@@ -218,7 +218,7 @@ namespace ObtaLia.Models
             velririxObject.From = new OutlookRecipient { Name = outlookObject.SenderName, Email = GetMailSenderSmtpAddress(outlookObject) };
         }
 
-        private string GetMailSenderSmtpAddress(outlk.MailItem mail)
+        private string GetMailSenderSmtpAddress(Outlook.MailItem mail)
         {
             // Non-Exchange senders already expose an SMTP address.
             if (!string.Equals("EX", mail.SenderEmailType))
@@ -240,7 +240,7 @@ namespace ObtaLia.Models
 
             // Last Exchange fallback: the account owning the folder's store, which fits items in
             // the user's own mailbox such as sent mail.
-            if (mail.Parent is outlk.Folder folder)
+            if (mail.Parent is Outlook.Folder folder)
             {
                 var account = GetAccountForFolder(folder);
 
@@ -254,10 +254,10 @@ namespace ObtaLia.Models
             return mail.SenderEmailAddress;
         }
 
-        private static outlk.Account GetAccountForFolder(outlk.Folder folder)
+        private static Outlook.Account GetAccountForFolder(Outlook.Folder folder)
         {
-            outlk.Store store = folder.Store;
-            foreach (outlk.Account account in Globals.OutlookAddIn.OutlookApplication.Session.Accounts)
+            Outlook.Store store = folder.Store;
+            foreach (Outlook.Account account in Globals.OutlookAddIn.OutlookApplication.Session.Accounts)
             {
                 // Accounts are matched to the folder by delivery store ID; the first match wins.
                 if (account.DeliveryStore.StoreID == store.StoreID)
@@ -269,7 +269,7 @@ namespace ObtaLia.Models
             return null;
         }
 
-        private static string GetRtfString(outlk.MailItem mail)
+        private static string GetRtfString(Outlook.MailItem mail)
         {
             string rtfStr = string.Empty;
             if (mail.RTFBody is byte[] rtfBytes)
@@ -290,22 +290,22 @@ namespace ObtaLia.Models
             public const string NoResponse = "NoResponse";
         }
 
-        private static OutlookBodyFormat ConvertToVelririxBodyFormat(outlk.OlBodyFormat format)
+        private static OutlookBodyFormat ConvertToVelririxBodyFormat(Outlook.OlBodyFormat format)
         {
             switch (format)
             {
-                case outlk.OlBodyFormat.olFormatPlain:
+                case Outlook.OlBodyFormat.olFormatPlain:
                     return OutlookBodyFormat.Plain;
-                case outlk.OlBodyFormat.olFormatHTML:
+                case Outlook.OlBodyFormat.olFormatHTML:
                     return OutlookBodyFormat.Html;
-                case outlk.OlBodyFormat.olFormatRichText:
+                case Outlook.OlBodyFormat.olFormatRichText:
                     return OutlookBodyFormat.RichText;
                 default:
                     return OutlookBodyFormat.Unspecified;
             }
         }
 
-        private string GetSmtpEmailAddress(outlk.AddressEntry address)
+        private string GetSmtpEmailAddress(Outlook.AddressEntry address)
         {
             string fallBackAddress;
             try
@@ -341,28 +341,28 @@ namespace ObtaLia.Models
             return fallBackAddress;
         }
 
-        private static bool IsRequired(outlk.Recipient recipient)
+        private static bool IsRequired(Outlook.Recipient recipient)
         {
             // The recipient's numeric type is mapped onto the meeting type enum by name after
             // ToString; an unknown value fails the parse and counts as not required.
-            return Enum.TryParse(recipient.Type.ToString(), out outlk.OlMeetingRecipientType meetingRecipientType) &&
-                   (meetingRecipientType == outlk.OlMeetingRecipientType.olRequired ||
-                    meetingRecipientType == outlk.OlMeetingRecipientType.olOrganizer);
+            return Enum.TryParse(recipient.Type.ToString(), out Outlook.OlMeetingRecipientType meetingRecipientType) &&
+                   (meetingRecipientType == Outlook.OlMeetingRecipientType.olRequired ||
+                    meetingRecipientType == Outlook.OlMeetingRecipientType.olOrganizer);
         }
 
-        private static string ConvertToVelririxResponseStatus(outlk.OlResponseStatus outlookStatus)
+        private static string ConvertToVelririxResponseStatus(Outlook.OlResponseStatus outlookStatus)
         {
             switch (outlookStatus)
             {
-                case outlk.OlResponseStatus.olResponseAccepted:
+                case Outlook.OlResponseStatus.olResponseAccepted:
                     return InviteeStatus.Accepted;
-                case outlk.OlResponseStatus.olResponseDeclined:
+                case Outlook.OlResponseStatus.olResponseDeclined:
                     return InviteeStatus.Declined;
-                case outlk.OlResponseStatus.olResponseTentative:
+                case Outlook.OlResponseStatus.olResponseTentative:
                     return InviteeStatus.Tentative;
-                case outlk.OlResponseStatus.olResponseNone:
-                case outlk.OlResponseStatus.olResponseOrganized:
-                case outlk.OlResponseStatus.olResponseNotResponded:
+                case Outlook.OlResponseStatus.olResponseNone:
+                case Outlook.OlResponseStatus.olResponseOrganized:
+                case Outlook.OlResponseStatus.olResponseNotResponded:
                     return InviteeStatus.NoResponse;
                 // Unlisted statuses give null so the receiver can tell them from a real
                 // no-response.
