@@ -34,12 +34,12 @@ namespace GarreVia
         {
             // Matches by process name only, so any process named OUTLOOK counts; an empty array
             // means not running.
-            Process[] pname = Process.GetProcessesByName(OutlookName);
+            Process[] processes = Process.GetProcessesByName(OutlookName);
             // Only Outlook in the installing user's session matters; instances in other sessions
             // are ignored here and in CloseOutlook.
             int currentSessionId = Process.GetCurrentProcess().SessionId;
 
-            foreach (Process process in pname)
+            foreach (Process process in processes)
             {
                 if (process.SessionId == currentSessionId)
                 {
@@ -56,10 +56,10 @@ namespace GarreVia
         /// </summary>
         private void CloseOutlook()
         {
-            Process[] pname = Process.GetProcessesByName(OutlookName);
+            Process[] processes = Process.GetProcessesByName(OutlookName);
             int currentSessionId = Process.GetCurrentProcess().SessionId;
 
-            foreach (Process process in pname)
+            foreach (Process process in processes)
             {
                 try
                 {

@@ -1,11 +1,11 @@
-[assembly: System.Reflection.AssemblyCompanyAttribute("Synetro Inc.")]
-[assembly: System.Reflection.AssemblyCopyrightAttribute("Copyright © 2022-2023 by Synetro Inc. All rights reserved.")]
+[assembly: System.Reflection.AssemblyCompanyAttribute(MasterAssemblyInfo.Company)]
+[assembly: System.Reflection.AssemblyCopyrightAttribute(MasterAssemblyInfo.Copyright)]
 [assembly: System.Reflection.AssemblyDefaultAliasAttribute("Velririx.OutlookAddIn")]
 [assembly: System.Reflection.AssemblyDescriptionAttribute("")]
-[assembly: System.Reflection.AssemblyFileVersionAttribute("2.1.1149")]
-[assembly: System.Reflection.AssemblyProductAttribute("Velririx.OutlookAddIn")]
-[assembly: System.Reflection.AssemblyTrademarkAttribute("Velririx.ai is a registered trademark of Synetro, Inc.")]
-[assembly: System.Reflection.AssemblyVersionAttribute("2.1.1149")]
+[assembly: System.Reflection.AssemblyFileVersionAttribute(MasterAssemblyInfo.AssemblyFileVersion)]
+[assembly: System.Reflection.AssemblyProductAttribute(MasterAssemblyInfo.Product)]
+[assembly: System.Reflection.AssemblyTrademarkAttribute(MasterAssemblyInfo.Trademark)]
+[assembly: System.Reflection.AssemblyVersionAttribute(MasterAssemblyInfo.AssemblyVersion)]
 internal static class MasterAssemblyInfo {
     public const string BuildNumber = "1149";
 
