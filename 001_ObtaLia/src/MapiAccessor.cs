@@ -105,10 +105,10 @@ namespace ObtaLia
             return GetValue<object[]>(address.PropertyAccessor, PR_EMS_AB_PROXY_ADDRESSES)?.OfType<string>().ToArray() ?? Array.Empty<string>();
         }
 
-        public string GetMailSenderSmtp(Outlook.MailItem address)
+        public string GetMailSenderSmtp(Outlook.MailItem mailItem)
         {
             // Returns null when the sender property cannot be read from the item.
-            return GetValue<string>(address.PropertyAccessor, PR_Sender);
+            return GetValue<string>(mailItem.PropertyAccessor, PR_Sender);
         }
     }
 }
