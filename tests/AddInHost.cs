@@ -36,7 +36,7 @@ namespace Tests
 
         private static void StartFakeApp()
         {
-            _fakeApp = StartSleepNamed("VelririxService");
+            _fakeApp = StartSleepNamed(ObtaLia.Utilities.Constants.VelririxAppProcessName);
         }
 
         /// <summary>Ends the app's copy of sleep, if the add-in was loaded; the pipe fixture calls it when disposed.</summary>
